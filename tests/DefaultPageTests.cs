@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Net;
+using Xunit;
+
+// Requests example/Default.aspx as served by example/run (tests/run starts it).
+public class DefaultPageTests
+{
+    const string PageUrl = "http://127.0.0.1:8080/Default.aspx";
+
+    static string Get(string query, out WebHeaderCollection headers)
+    {
+        using (var client = new WebClient())
+        {
+            string body = client.DownloadString(PageUrl + query);
+            headers = client.ResponseHeaders;
+            return body;
+        }
+    }
+
+    [Fact]
+    public void PageShowsItsUrlAndPhysicalPath()
+    {
+        string body = Get("", out _);
+        Assert.Contains("URL: " + PageUrl + "<", body);
+        string page = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../example/Default.aspx");
+        Assert.Contains("Path: " + Path.GetFullPath(page) + "<", body);
+    }
+
+    [Fact]
+    public void RenderedHtmlIsTheWholeBody()
+    {
+        string body = Get("?pdf=inline", out var headers).Trim();
+        Assert.Equal("application/pdf", headers["Content-Type"]);
+        Assert.StartsWith("<!DOCTYPE html>", body);
+        Assert.Contains("URL: " + PageUrl + "?pdf=inline<", body);
+        Assert.Equal(body.Length - "</html>".Length, body.IndexOf("</html>"));
+    }
+
+    [Theory]
+    [InlineData("inline", "inline; filename=Default.pdf")]
+    [InlineData("1", "attachment; filename=Default.pdf")]
+    public void PdfHeaders(string pdf, string disposition)
+    {
+        Get("?pdf=" + pdf, out var headers);
+        Assert.Equal("application/pdf", headers["Content-Type"]);
+        Assert.Equal(disposition, headers["Content-Disposition"]);
+        Assert.Equal("nosniff", headers["X-Content-Type-Options"]);
+    }
+}
