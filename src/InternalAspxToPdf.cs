@@ -14,17 +14,12 @@ namespace IronPdf
     [EditorBrowsable(EditorBrowsableState.Never)]
     public static class InternalAspxToPdf
     {
-        /// <summary>
-        /// One instance shared by every request in the process; a later call to
-        /// RenderThisPageToHtml replaces the callback seen by pages still rendering.
-        /// </summary>
-        private static readonly AspxToPdfContext context = new AspxToPdfContext();
-
         [Browsable(false)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static void RenderThisPageToHtml(Action<string> renderAction)
         {
-            context.Callback = renderAction;
+            // Kept with the current request, so requests rendering at the same time keep their own callbacks.
+            HttpContext.Current.Items[typeof(AspxToPdfContext)] = new AspxToPdfContext { Callback = renderAction };
             // Only valid while the current handler is a Page; otherwise page is null and the next
             // line throws.
             Page page = HttpContext.Current.Handler as Page;
@@ -81,7 +76,7 @@ namespace IronPdf
                     // not the browser.
                     page.RenderControl(htmlTextWriter);
                     htmlTextWriter.Flush();
-                    context.Callback(stringWriter.ToString());
+                    ((AspxToPdfContext)HttpContext.Current.Items[typeof(AspxToPdfContext)]).Callback(stringWriter.ToString());
                 }
             }
         }

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
-// Requests example/Default.aspx as served by example/run (tests/run starts it).
+// Requests example/Default.aspx, and tests/Overlap.aspx copied beside it, as served by example/run (tests/run starts it).
 public class DefaultPageTests
 {
     const string PageUrl = "http://127.0.0.1:8080/Default.aspx";
@@ -46,5 +48,32 @@ public class DefaultPageTests
         Assert.Equal("application/pdf", headers["Content-Type"]);
         Assert.Equal(disposition, headers["Content-Disposition"]);
         Assert.Equal("nosniff", headers["X-Content-Type-Options"]);
+    }
+
+    [Fact]
+    public void OverlappingRequestsKeepTheirOwnCallbacks()
+    {
+        string dir = AppDomain.CurrentDomain.BaseDirectory, page = Path.Combine(dir, "../../../../example/Overlap.aspx");
+        File.Copy(Path.Combine(dir, "../../../Overlap.aspx"), page, true);
+        Func<string, int, string> disposition = (name, wait) =>
+        {
+            using (var client = new WebClient())
+            {
+                client.DownloadString($"http://127.0.0.1:8080/Overlap.aspx?name={name}&wait={wait}");
+                return client.ResponseHeaders["Content-Disposition"];
+            }
+        };
+        try
+        {
+            disposition("warm", 0);
+            Task<string> first = Task.Run(() => disposition("first", 2000));
+            Thread.Sleep(500);
+            Assert.Equal("inline; filename=second.pdf", disposition("second", 0));
+            Assert.Equal("inline; filename=first.pdf", first.Result);
+        }
+        finally
+        {
+            File.Delete(page);
+        }
     }
 }
