@@ -10,11 +10,11 @@ public class DefaultPageTests
 {
     const string PageUrl = "http://127.0.0.1:8080/Default.aspx";
 
-    static string Get(string query, out WebHeaderCollection headers)
+    static string Get(string query, out WebHeaderCollection headers, string pageUrl = PageUrl)
     {
         using (var client = new WebClient())
         {
-            string body = client.DownloadString(PageUrl + query);
+            string body = client.DownloadString(pageUrl + query);
             headers = client.ResponseHeaders;
             return body;
         }
@@ -57,11 +57,8 @@ public class DefaultPageTests
         File.Copy(Path.Combine(dir, "../../../Overlap.aspx"), page, true);
         Func<string, int, string> disposition = (name, wait) =>
         {
-            using (var client = new WebClient())
-            {
-                client.DownloadString($"http://127.0.0.1:8080/Overlap.aspx?name={name}&wait={wait}");
-                return client.ResponseHeaders["Content-Disposition"];
-            }
+            Get($"?name={name}&wait={wait}", out var headers, "http://127.0.0.1:8080/Overlap.aspx");
+            return headers["Content-Disposition"];
         };
         try
         {
